@@ -1,0 +1,16 @@
+using Newtonsoft.Json;
+using TelleLin.Dss.Data.SaleFunnelConfigDataSetTableAdapters;
+
+
+namespace TelleLin.Dss.Data.SaleFunnel
+{
+    /// <summary>
+    /// Holds no state or members, so any instance behaves identically.
+    /// </summary>
+    public class DayReportProvider
+    {
+        public DayReportProvider()
+        {
+        }
+    }
+}

@@ -1,0 +1,121 @@
+namespace TelleLin.Dss.Data.DataDictionarys
+{
+    using System.Linq;
+    using Db;
+    public class DataDictionaryProvider
+    {
+        /// <summary>
+        /// One repository is shared by all calls on this provider, so its whereLambda list keeps
+        /// conditions added by earlier calls.
+        /// </summary>
+        private BaseRepository<DataDictionary> rel = new BaseRepository<DataDictionary>();
+        /// <summary>
+        /// 查询数据字典列表
+        /// </summary>
+        /// <returns></returns>
+        public IQueryable<DataDictionary> GetDataDictionaryList(DataDictionary dic)
+        {
+            if (!string.IsNullOrEmpty(dic.DDName))
+            {
+                // The lambdas capture dic, so they read its values when the query runs, not when
+                // they are added.
+                rel.whereLambda.Add(d => d.DDName.Contains(dic.DDName));
+            }
+            if (!string.IsNullOrEmpty(dic.DDType))
+            {
+                rel.whereLambda.Add(d => d.DDType == dic.DDType);
+            }
+            if (!string.IsNullOrEmpty(dic.DDCode))
+            {
+                rel.whereLambda.Add(d => d.DDCode == dic.DDCode);
+            }
+            // Soft-deleted entries are always excluded from the list.
+            rel.whereLambda.Add(d => d.RecordIsDelete == false);
+            // At most 100000 rows, ordered by Id.
+            return rel.FindList<int>(100000, rel.whereLambda, d => d.Id, false);
+        }
+
+        /// <summary>
+        /// 增加数据字典
+        /// </summary>
+        /// <returns></returns>
+        public bool AddDataDictionary(DataDictionary dic)
+        {
+            try
+            {
+               
+                // Any exception during the insert is swallowed and reported as false.
+                if (rel.Add(dic)!=null)
+                {
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
+                
+            }
+            catch (System.Exception)
+            {
+
+                return false;
+            }
+        }
+
+
+        /// <summary>
+        /// 修改数据字典
+        /// </summary>
+        /// <returns></returns>
+        public bool EditDataDictionary(DataDictionary dic)
+        {
+            return rel.Update(dic);
+        }
+
+        /// <summary>
+        /// 查询单个数据字典
+        /// </summary>
+        /// <returns></returns>
+        public DataDictionary GetDataDictionary(int id)
+        {
+            return rel.GetEntity(id);
+        }
+
+
+        /// <summary>
+        /// 删除记录
+        /// </summary>
+        /// <returns></returns>
+        public bool DelDataDictionary(int id)
+        {
+            // If no entry has this id, dd is null and the next line throws.
+            var dd = rel.Find(a => a.Id == id);
+            // Deletion is soft: the row stays and is only flagged, so lookups must filter
+            // RecordIsDelete.
+            dd.RecordIsDelete = true;
+            return rel.Update(dd);
+        }
+
+        /// <summary>
+        /// 判断是否存在重复的数据字典
+        /// </summary>
+        /// <returns></returns>
+        public bool DataDictionaryISExist(DataDictionary dic)
+        {
+            //当类型code为空，只判断类型和类型名称是否重复
+            if (string.IsNullOrEmpty(dic.DDCode))
+            {
+                // This check also counts soft-deleted entries as duplicates, since it does not
+                // filter RecordIsDelete.
+                return rel.Exist(d => d.DDType == dic.DDType && d.DDName==dic.DDName);
+            }
+            
+
+            //当类型code不为空，只判断类型和类型名称和类型code是否重复
+            return rel.Exist(d => d.DDType == dic.DDType && d.DDName == dic.DDName && d.DDCode==dic.DDCode);
+           
+        }
+    }
+
+
+}
