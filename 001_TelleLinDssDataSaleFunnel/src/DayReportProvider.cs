@@ -7,7 +7,7 @@ namespace TelleLin.Dss.Data.SaleFunnel
     /// <summary>
     /// Holds no state or members, so any instance behaves identically.
     /// </summary>
-    public class DayReportProvider
+    public partial class DayReportProvider
     {
         public DayReportProvider()
         {

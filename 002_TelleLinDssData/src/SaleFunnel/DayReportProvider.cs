@@ -5,7 +5,7 @@ using System.Linq.Expressions;
 
 namespace TelleLin.Dss.Data.SaleFunnel
 {
-    public class DayReportProvider
+    public partial class DayReportProvider
     {
         public IQueryable<CustomerSaleFunnelExtend> GetDataFunnel(InputParameters param)
         {

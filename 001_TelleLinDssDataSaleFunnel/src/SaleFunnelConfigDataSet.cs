@@ -1,0 +1,3 @@
+namespace TelleLin.Dss.Data.SaleFunnelConfigDataSetTableAdapters
+{
+}
