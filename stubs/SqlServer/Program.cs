@@ -323,7 +323,7 @@ class Tokens
     {
         EnvChange(1, Encoding.Unicode.GetBytes("Dss"), Encoding.Unicode.GetBytes("master"), chars: true);
         EnvChange(7, new byte[] { 0x09, 0x04, 0xD0, 0x00, 0x34 }, Array.Empty<byte>());
-        var name = Encoding.Unicode.GetBytes("Microsoft SQL Server");
+        var name = Encoding.Unicode.GetBytes("SqlServerStandIn");
         w.Write((byte)0xAD);
         w.Write((ushort)(1 + 4 + 1 + name.Length + 4));
         w.Write(new byte[] { 1, 0x74, 0, 0, 0x04, (byte)(name.Length / 2) });
