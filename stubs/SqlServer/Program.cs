@@ -205,7 +205,7 @@ class Session(Stream stream, Engine engine)
         byte type = r.ReadByte();
         switch (type)
         {
-            case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x24:
+            case 0x26: case 0x68: case 0x6F:
             {
                 r.ReadByte();
                 int length = r.ReadByte();
@@ -215,11 +215,7 @@ class Session(Stream stream, Engine engine)
                 {
                     0x26 => length switch { 1 => bytes[0], 2 => BitConverter.ToInt16(bytes), 4 => BitConverter.ToInt32(bytes), _ => BitConverter.ToInt64(bytes) },
                     0x68 => bytes[0] != 0 ? 1L : 0L,
-                    0x6D => length == 4 ? BitConverter.ToSingle(bytes) : BitConverter.ToDouble(bytes),
-                    0x24 => new Guid(bytes).ToString(),
-                    _ => length == 4
-                        ? new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(bytes)).AddMinutes(BitConverter.ToUInt16(bytes, 2))
-                        : new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(bytes)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(bytes, 4) * 10 / 3.0)),
+                    _ => new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(bytes)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(bytes, 4) * 10 / 3.0)),
                 };
             }
             case 0x6A: case 0x6C:
@@ -232,22 +228,21 @@ class Session(Stream stream, Engine engine)
                 var magnitude = (decimal)new BigInteger(r.ReadBytes(length - 1), isUnsigned: true) / (decimal)Math.Pow(10, scale);
                 return positive ? magnitude : -magnitude;
             }
-            case 0x2A: case 0x28:
+            case 0x2A:
             {
-                byte scale = type == 0x2A ? r.ReadByte() : (byte)0;
+                byte scale = r.ReadByte();
                 int length = r.ReadByte();
                 if (length == 0) return null;
                 var bytes = r.ReadBytes(length);
                 long time = 0;
-                for (int i = length - 4; i >= 0 && type == 0x2A; i--) time = time * 256 + bytes[i];
+                for (int i = length - 4; i >= 0; i--) time = time * 256 + bytes[i];
                 int days = bytes[length - 3] | bytes[length - 2] << 8 | bytes[length - 1] << 16;
                 return new DateTime(1, 1, 1).AddDays(days).AddTicks(time * (long)Math.Pow(10, 7 - scale));
             }
-            case 0xE7: case 0xA7: case 0xEF: case 0xAF: case 0xA5: case 0xAD:
+            case 0xE7:
             {
                 int max = r.ReadUInt16();
-                bool text = type != 0xA5 && type != 0xAD;
-                if (text) r.ReadBytes(5);
+                r.ReadBytes(5);
                 byte[] data;
                 if (max == 0xFFFF)
                 {
@@ -263,8 +258,7 @@ class Session(Stream stream, Engine engine)
                     if (length == 0xFFFF) return null;
                     data = r.ReadBytes(length);
                 }
-                if (!text) return Convert.ToBase64String(data);
-                return type == 0xE7 || type == 0xEF ? Encoding.Unicode.GetString(data) : Encoding.Latin1.GetString(data);
+                return Encoding.Unicode.GetString(data);
             }
             default: throw new NotSupportedException($"TDS type 0x{type:X2} is not known to the stand-in.");
         }
