@@ -167,7 +167,6 @@ class Session(Stream stream, Engine engine)
                         output.EnvChange(request == 5 ? 8 : request == 7 ? 9 : 10, request == 5 ? Transaction : Array.Empty<byte>(), request == 5 ? Array.Empty<byte>() : Transaction);
                         output.Done(0, 0, 0);
                         break;
-                    case 0x06: output.Done(0x20, 0, 0); break;
                     default: return;
                 }
                 Write(output.ToArray());

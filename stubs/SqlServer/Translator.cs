@@ -169,7 +169,6 @@ class Translator
                 t[i] = new Token(Kind.Word, "INTEGER");
                 t.RemoveRange(i + 1, t[i + 2].IsSym("(") ? Match(t, i + 2) - i : 1);
             }
-            else if (token.IsKeyword("CLUSTERED") || token.IsKeyword("NONCLUSTERED")) t.RemoveAt(i--);
             else if (token.IsKeyword("INSERT") && !t[i + 1].IsKeyword("INTO")) t.Insert(i + 1, new Token(Kind.Word, "INTO"));
             else if (token.IsKeyword("DELETE") && !t[i + 1].IsKeyword("FROM")) t.Insert(i + 1, new Token(Kind.Word, "FROM"));
         }
