@@ -130,12 +130,12 @@ namespace TelleLin.Dss.Db
         }
 
         /// <summary>
-        /// Ordering and Take come before the extra filters, so the filters apply only to the first
-        /// topNum rows. Example: topNum 10 and a filter matching 3 of those gives at most 3 rows.
+        /// The extra filters come before ordering and Take, so the top topNum rows are taken from
+        /// the filtered set.
         /// </summary>
         public IQueryable<T> FindList<S>(int topNum, IList<Expression<Func<T, bool>>> whereLambda, Expression<Func<T, S>> orderByLambda, bool isAsc)
         {
-            var temp = isAsc ? db.Set<T>().OrderBy(orderByLambda).Take(topNum) : db.Set<T>().OrderByDescending(orderByLambda).Take(topNum);
+            var temp = db.Set<T>().AsQueryable();
             if (whereLambda != null)
             {
                 foreach (var item in whereLambda)
@@ -143,7 +143,7 @@ namespace TelleLin.Dss.Db
                     temp = temp.Where(item);
                 }
             }
-            return temp;
+            return isAsc ? temp.OrderBy(orderByLambda).Take(topNum) : temp.OrderByDescending(orderByLambda).Take(topNum);
         }
 
         /// <summary>
@@ -218,9 +218,9 @@ namespace TelleLin.Dss.Db
         public IQueryable<T> FindListBySqlQuery(string strSql, T entity)
         {
             IQueryable<T> list = null;
-            // Only when entity is DBNull.Value is the SQL sent with no parameters; otherwise every
-            // public property of T becomes a parameter.
-            if ((object)entity == DBNull.Value)
+            // A null entity sends the SQL with no parameters; otherwise every public property of T
+            // becomes a parameter.
+            if (entity == null)
             {
                 list = db.Database.SqlQuery<T>(strSql, new object[0]).AsQueryable();
             }

@@ -84,12 +84,12 @@ namespace TelleLin.Dss.Tests
         }
 
         [Fact]
-        public void FindListFiltersOnlyTheTopRows()
+        public void FindListTakesTheTopOfTheFilteredRows()
         {
             var users = new BaseRepository<Users>();
             Assert.Equal(new[] { 3, 2 }, users.FindList(2, u => !u.RecordIsDelete, u => u.UserID, false).Select(u => u.UserID));
             var filters = new List<Expression<System.Func<Users, bool>>> { u => u.UserID < 3 };
-            Assert.Empty(users.FindList(2, filters, u => u.UserID, false));
+            Assert.Equal(new[] { 2, 1 }, users.FindList(2, filters, u => u.UserID, false).Select(u => u.UserID));
             Assert.Equal(new[] { 1, 2 }, users.FindList(2, filters, u => u.UserID, true).Select(u => u.UserID));
         }
 
@@ -112,6 +112,7 @@ namespace TelleLin.Dss.Tests
             var repository = new BaseRepository<DataDictionary>();
             var sample = new DataDictionary { DDType = "T" };
             Assert.Equal(new[] { "甲", "乙" }, repository.FindListBySqlQuery("SELECT * FROM dbo.DataDictionary WHERE DDType = @DDType AND DDCode IS NOT NULL", sample).Select(d => d.DDName));
+            Assert.Equal(new[] { "丙" }, repository.FindListBySqlQuery("SELECT * FROM dbo.DataDictionary WHERE DDType = 'U'", null).Select(d => d.DDName));
             Assert.Equal(System.DBNull.Value, repository.GetListSqlParameterByT(sample).Single(p => p.ParameterName == "@DDName").Value);
             Assert.Equal("T", repository.GetListSqlParameterByS(new { DDType = "T" }).Single().Value);
         }
