@@ -31,6 +31,9 @@ namespace TelleLin.Dss.Tests
             Assert.Equal(new[] { 2, 1 }, NewProvider().GetDataDictionaryList(new DataDictionary { DDType = "T" }).Select(d => d.Id));
             Assert.Equal(new[] { 2 }, NewProvider().GetDataDictionaryList(new DataDictionary { DDName = "乙" }).Select(d => d.Id));
             Assert.Equal(new[] { 3 }, NewProvider().GetDataDictionaryList(new DataDictionary { DDCode = "C" }).Select(d => d.Id));
+            var provider = NewProvider();
+            provider.GetDataDictionaryList(new DataDictionary { DDType = "T" }).ToList();
+            Assert.Equal(new[] { 3 }, provider.GetDataDictionaryList(new DataDictionary { DDType = "U" }).Select(d => d.Id));
         }
 
         [Fact]
@@ -50,13 +53,13 @@ namespace TelleLin.Dss.Tests
         }
 
         [Fact]
-        public void DeletedEntryIsHiddenButStillADuplicate()
+        public void DeletedEntryIsHiddenAndNoLongerADuplicate()
         {
             int id = Add("Del", "删", "D1");
             Assert.True(NewProvider().DelDataDictionary(id));
             Assert.Empty(NewProvider().GetDataDictionaryList(new DataDictionary { DDType = "Del" }));
-            Assert.True(NewProvider().DataDictionaryISExist(new DataDictionary { DDType = "Del", DDName = "删", DDCode = "D1" }));
-            Assert.True(NewProvider().DataDictionaryISExist(new DataDictionary { DDType = "Del", DDName = "删" }));
+            Assert.False(NewProvider().DataDictionaryISExist(new DataDictionary { DDType = "Del", DDName = "删", DDCode = "D1" }));
+            Assert.False(NewProvider().DataDictionaryISExist(new DataDictionary { DDType = "Del", DDName = "删" }));
             Assert.False(NewProvider().DataDictionaryISExist(new DataDictionary { DDType = "Del", DDName = "删", DDCode = "D2" }));
         }
 

@@ -5,8 +5,8 @@ namespace TelleLin.Dss.Data.DataDictionarys
     public class DataDictionaryProvider
     {
         /// <summary>
-        /// One repository is shared by all calls on this provider, so its whereLambda list keeps
-        /// conditions added by earlier calls.
+        /// One repository is shared by all calls on this provider; each list query starts its
+        /// whereLambda list afresh.
         /// </summary>
         private BaseRepository<DataDictionary> rel = new BaseRepository<DataDictionary>();
         /// <summary>
@@ -15,6 +15,7 @@ namespace TelleLin.Dss.Data.DataDictionarys
         /// <returns></returns>
         public IQueryable<DataDictionary> GetDataDictionaryList(DataDictionary dic)
         {
+            rel.whereLambda.Clear();
             if (!string.IsNullOrEmpty(dic.DDName))
             {
                 // The lambdas capture dic, so they read its values when the query runs, not when
@@ -105,14 +106,12 @@ namespace TelleLin.Dss.Data.DataDictionarys
             //当类型code为空，只判断类型和类型名称是否重复
             if (string.IsNullOrEmpty(dic.DDCode))
             {
-                // This check also counts soft-deleted entries as duplicates, since it does not
-                // filter RecordIsDelete.
-                return rel.Exist(d => d.DDType == dic.DDType && d.DDName==dic.DDName);
+                return rel.Exist(d => d.DDType == dic.DDType && d.DDName==dic.DDName && d.RecordIsDelete == false);
             }
             
 
             //当类型code不为空，只判断类型和类型名称和类型code是否重复
-            return rel.Exist(d => d.DDType == dic.DDType && d.DDName == dic.DDName && d.DDCode==dic.DDCode);
+            return rel.Exist(d => d.DDType == dic.DDType && d.DDName == dic.DDName && d.DDCode==dic.DDCode && d.RecordIsDelete == false);
            
         }
     }
