@@ -4,7 +4,7 @@
 set -e
 cd "$(dirname "$0")/.."
 dotnet build TelleLin.Dss.slnx -nologo -v q
-dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll 14330 003_TelleLinDssDb/sql/Schema.sql Example/SampleData.sql &
+dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll 14330 TelleLin.Dss.Db/sql/Schema.sql Example/SampleData.sql &
 standin=$!
 trap 'kill $standin' EXIT
 until (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null; do sleep 0.2; done

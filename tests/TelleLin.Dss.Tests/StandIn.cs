@@ -24,7 +24,7 @@ namespace TelleLin.Dss.Tests
             while (!File.Exists(Path.Combine(root.FullName, "TelleLin.Dss.slnx"))) root = root.Parent;
             string dll = new DirectoryInfo(Path.Combine(root.FullName, "stubs", "SqlServer", "bin")).GetFiles("SqlServerStandIn.dll", SearchOption.AllDirectories)
                 .OrderByDescending(f => f.LastWriteTime).First().FullName;
-            string schema = Path.Combine(root.FullName, "003_TelleLinDssDb", "sql", "Schema.sql");
+            string schema = Path.Combine(root.FullName, "TelleLin.Dss.Db", "sql", "Schema.sql");
             string data = Path.Combine(root.FullName, "tests", "TelleLin.Dss.Tests", "TestData.sql");
             process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {port} \"{schema}\" \"{data}\"") { UseShellExecute = false, RedirectStandardOutput = true });
             if (process.StandardOutput.ReadLine() == null) throw new InvalidOperationException("The SQL Server stand-in did not start.");
