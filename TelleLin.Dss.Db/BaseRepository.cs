@@ -105,8 +105,7 @@ namespace TelleLin.Dss.Db
         /// </summary>
         public T Find(Expression<Func<T, bool>> whereLambda)
         {
-            T obj = db.Set<T>().FirstOrDefault(whereLambda);
-            return obj;
+            return db.Set<T>().FirstOrDefault(whereLambda);
         }
 
         /// <summary>
@@ -125,8 +124,7 @@ namespace TelleLin.Dss.Db
         /// </summary>
         public IQueryable<T> FindList<S>(int topNum, Expression<Func<T, bool>> whereLambda, Expression<Func<T, S>> orderByLambda, bool isAsc)
         {
-            var temp = isAsc ? db.Set<T>().Where(whereLambda).OrderBy(orderByLambda).Take(topNum) : db.Set<T>().Where(whereLambda).OrderByDescending(orderByLambda).Take(topNum);
-            return temp;
+            return isAsc ? db.Set<T>().Where(whereLambda).OrderBy(orderByLambda).Take(topNum) : db.Set<T>().Where(whereLambda).OrderByDescending(orderByLambda).Take(topNum);
         }
 
         /// <summary>
@@ -164,10 +162,9 @@ namespace TelleLin.Dss.Db
             totalCount = db.Set<T>().Where(whereLambda).Count();
             // Pages start at 1: pageIndex 3 with pageSize 20 skips 40 rows. pageIndex 0 or less
             // gives a negative Skip, which the query rejects.
-            IQueryable<T> temp = isAsc
+            return isAsc
                 ? db.Set<T>().Where(whereLambda).OrderBy(orderByLambda).Skip(pageSize * (pageIndex - 1)).Take(pageSize)
                 : db.Set<T>().Where(whereLambda).OrderByDescending(orderByLambda).Skip(pageSize * (pageIndex - 1)).Take(pageSize);
-            return temp;
         }
 
         /// <summary>
@@ -185,7 +182,7 @@ namespace TelleLin.Dss.Db
         {
             // A null or empty filter list becomes a single always-true filter, so every row is
             // counted and paged. That filter is added to the caller's own list when one is passed.
-            var temp = db.Set<T>().AsQueryable<T>();
+            var temp = db.Set<T>().AsQueryable();
             if (whereLambda == null)
             {
                 whereLambda = new List<Expression<Func<T, bool>>>();
@@ -201,10 +198,9 @@ namespace TelleLin.Dss.Db
             // The count runs before ordering and paging so it reflects the whole filtered set.
             totalCount = temp.Count();//先计算总条数
 
-            IQueryable<T> temp2 = isAsc
+            return isAsc
                 ? temp.OrderBy(orderByLambda).Skip(pageSize * (pageIndex - 1)).Take(pageSize)
                 : temp.OrderByDescending(orderByLambda).Skip(pageSize * (pageIndex - 1)).Take(pageSize);
-            return temp2;
         }
 
         #region 使用Query查询
@@ -217,16 +213,13 @@ namespace TelleLin.Dss.Db
         /// <returns></returns>
         public IQueryable<T> FindListBySqlQuery(string strSql, T entity)
         {
-            IQueryable<T> list = null;
             // A null entity sends the SQL with no parameters; otherwise every public property of T
             // becomes a parameter.
             if (entity == null)
             {
-                list = db.Database.SqlQuery<T>(strSql, new object[0]).AsQueryable();
+                return db.Database.SqlQuery<T>(strSql, new object[0]).AsQueryable();
             }
-            else
-                list = db.Database.SqlQuery<T>(strSql, GetListSqlParameterByT(entity).ToArray()).AsQueryable();
-            return list;
+            return db.Database.SqlQuery<T>(strSql, GetListSqlParameterByT(entity).ToArray()).AsQueryable();
         }
 
         /// <summary>
@@ -244,7 +237,6 @@ namespace TelleLin.Dss.Db
             {
                 PropertyInfo propertyInfo = ps[i];
                 string name = propertyInfo.Name;
-                Type type = propertyInfo.GetType();
                 object value = propertyInfo.GetValue(entity);
                 if (value != null)
                 {
@@ -267,8 +259,7 @@ namespace TelleLin.Dss.Db
         {
             // Parameters are built from the public properties of S, so the statement's parameter
             // names must match those property names.
-            IQueryable<T> list = db.Database.SqlQuery<T>(strSql, this.GetListSqlParameterByS(paramenter).ToArray()).AsQueryable();
-            return list;
+            return db.Database.SqlQuery<T>(strSql, this.GetListSqlParameterByS(paramenter).ToArray()).AsQueryable();
         }
 
         /// <summary>
@@ -287,7 +278,6 @@ namespace TelleLin.Dss.Db
             {
                 PropertyInfo propertyInfo = ps[i];
                 string name = propertyInfo.Name;
-                Type type = propertyInfo.GetType();
                 object value = propertyInfo.GetValue(paramenter);
                 if (value != null)
                 {

@@ -24,7 +24,7 @@ namespace TelleLin.Dss.Db
             if (!values.Any()) return e => false;
             //判断属性值等不等于给定的值，将判定连成集合放入出expression集合 等于t.prop1=xx,t,prop1=yy类似 这是高级用法
             var equals = values.Select(value =>
-                (Expression)Expression.Equal(propertySelector.Body,
+                Expression.Equal(propertySelector.Body,
                     Expression.Constant(value, typeof(TValue))));
             //因为所有方法有或者的关系，所有用或拼接
             var body = equals.Aggregate<Expression>((accumulate, equal) =>

@@ -20,7 +20,6 @@ namespace TelleLin.Dss.Data.Business
         {
             using (DssEntity db = new DssEntity())
             {
-                List<BusinessInfoReport> emps = new List<BusinessInfoReport>();
                 //SQL语句的参数
 
                 List<System.Data.SqlClient.SqlParameter> spList = new List<System.Data.SqlClient.SqlParameter>();
@@ -63,8 +62,7 @@ namespace TelleLin.Dss.Data.Business
 
                 // Results are materialized here, before the context is disposed at the end of the
                 // using block.
-                emps = query.ToList();
-                return emps;
+                return query.ToList();
             }
         }
 
@@ -73,7 +71,6 @@ namespace TelleLin.Dss.Data.Business
         {
             using (DssEntity db = new DssEntity())
             {
-                List<ROIReport> emps = new List<ROIReport>();
                 //SQL语句的参数
 
                 List<System.Data.SqlClient.SqlParameter> spList = new List<System.Data.SqlClient.SqlParameter>();
@@ -113,8 +110,7 @@ namespace TelleLin.Dss.Data.Business
 
                 // ToList runs the procedure now; returning the query itself would fail once the
                 // context is disposed.
-                emps = query.ToList();
-                return emps;
+                return query.ToList();
             }
         }
 
@@ -130,7 +126,7 @@ namespace TelleLin.Dss.Data.Business
                     Select(item => new SelectModel() { ID = item.BTID.ToString(), Text = item.BusinessName });
                 // ToList runs inside the using block so the query executes before the context is
                 // disposed.
-                return MarketingBillType.ToList<SelectModel>();
+                return MarketingBillType.ToList();
             }
         }
     }

@@ -10,13 +10,12 @@ namespace TelleLin.Dss.Data.Calls
         {
             // This always overwrites the caller's CallType with -1 and nulls non-positive ids on
             // the same object.
-            param.CallType = new int?(-1);
+            param.CallType = -1;
             param.DepartmentID = param.DepartmentID <= 0 ? null : param.DepartmentID;
             param.UserID = param.UserID <= 0 ? null : param.UserID;
           
             var service = new BaseRepository<CallDayReportExtend>();
-            var list = service.FindListBySqlQuery<InputParameters>("EXEC[dbo].[PR_Q_CallsDetailsDayReport] @StartTime, @EndTime, @ReportLevel, @DepartmentID, @UserID,@CallType", param).AsQueryable();
-            return list;
+            return service.FindListBySqlQuery<InputParameters>("EXEC[dbo].[PR_Q_CallsDetailsDayReport] @StartTime, @EndTime, @ReportLevel, @DepartmentID, @UserID,@CallType", param);
         }
     }
 }

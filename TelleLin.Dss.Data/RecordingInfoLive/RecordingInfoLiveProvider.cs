@@ -12,9 +12,7 @@ namespace TelleLin.Dss.Data.RecordingInfoLive
         {
             var rep = new BaseRepository<CustomerSource>();
             // At most 100 sources whose ParentID is 4, ordered by SourceID.
-            var list =
-                rep.FindList(100, w => w.ParentID == 4, a => a.SourceID, true).AsQueryable();
-            return list;
+            return rep.FindList(100, w => w.ParentID == 4, a => a.SourceID, true);
         }
 
         public IQueryable<RecordingInfoLiveReportExtend> GetRecordingInfoLiveReport(InputParameters param)
@@ -29,10 +27,8 @@ namespace TelleLin.Dss.Data.RecordingInfoLive
             var rep = new BaseRepository<RecordingInfoLiveReportExtend>();
             // The @ names in the EXEC text must match InputParameters property names, which
             // FindListBySqlQuery binds from param.
-            var ll = rep.FindListBySqlQuery<InputParameters>(
+            return rep.FindListBySqlQuery<InputParameters>(
                 "EXEC[dbo].[PR_GetInfoLiveReport] @StartTime, @EndTime, @InfoLevel, @SourceId", param);
-            var list = ll.AsQueryable();
-            return list;
         }
     }
 }

@@ -14,13 +14,13 @@ namespace TelleLin.Dss.Data.SaleFunnel
             param.DepartmentID = param.DepartmentID <= 0 ? null : param.DepartmentID;
             param.UserID = param.UserID <= 0 ? null : param.UserID;
             // Unlike GetData, this procedure also takes @FunnelRow.
-            return new BaseRepository<CustomerSaleFunnelExtend>().FindListBySqlQuery<InputParameters>("EXEC[dbo].[PR_Q_CustomerSaleFunnelDayReport] @StartTime, @EndTime, @ReportLevel, @DepartmentID, @UserID,@FunnelRow", param).AsQueryable();
+            return new BaseRepository<CustomerSaleFunnelExtend>().FindListBySqlQuery<InputParameters>("EXEC[dbo].[PR_Q_CustomerSaleFunnelDayReport] @StartTime, @EndTime, @ReportLevel, @DepartmentID, @UserID,@FunnelRow", param);
         }
         public IQueryable<CustomerSaleFunnelExtend> GetData(InputParameters param)
         {
             param.DepartmentID = param.DepartmentID <= 0 ? null : param.DepartmentID;
             param.UserID = param.UserID <= 0 ? null : param.UserID;            
-            return new BaseRepository<CustomerSaleFunnelExtend>().FindListBySqlQuery<InputParameters>("EXEC[dbo].[PR_Q_CustomerSaleDayReport] @StartTime, @EndTime, @ReportLevel, @DepartmentID, @UserID", param).AsQueryable();
+            return new BaseRepository<CustomerSaleFunnelExtend>().FindListBySqlQuery<InputParameters>("EXEC[dbo].[PR_Q_CustomerSaleDayReport] @StartTime, @EndTime, @ReportLevel, @DepartmentID, @UserID", param);
         }
     }
 }

@@ -14,7 +14,6 @@ namespace TelleLin.Dss.Data.Sales
         {
             using (DssEntity ctx = new DssEntity())
             {
-                List<SalesReportInfoExtend> res = new List<SalesReportInfoExtend>();
                 List<SqlParameter> paramList = new List<SqlParameter>();
 
                 // StartTime, EndTime and ReportLevel must be set; .Value throws
@@ -33,12 +32,10 @@ namespace TelleLin.Dss.Data.Sales
                 else
                     paramList.Add(new SqlParameter("@UserID", param.UserID.Value));
                 // The EXEC text and paramList must name the same five parameters.
-                var d = ctx.Database.SqlQuery<SalesReportInfoExtend>("EXEC[dbo].[Q_SalesOrderDayReport] @StartTime, @EndTime, @ReportLevel, @DepartmentID, @UserID", paramList.ToArray());
+                var query = ctx.Database.SqlQuery<SalesReportInfoExtend>("EXEC[dbo].[Q_SalesOrderDayReport] @StartTime, @EndTime, @ReportLevel, @DepartmentID, @UserID", paramList.ToArray());
 
-                 // Rows are materialised here because ctx is disposed when the using block ends.
-                 res = d.ToList();
-
-                return res;
+                // Rows are materialised here because ctx is disposed when the using block ends.
+                return query.ToList();
             }
         }
 
@@ -104,7 +101,7 @@ namespace TelleLin.Dss.Data.Sales
                 {
                     list.Insert(0, new SelectModel("-1", "-1", "-1", "请选择", "-1"));
                 }
-                return list.ToList();
+                return list;
             }
         }
 
