@@ -170,7 +170,7 @@ namespace TelleLin.Dss.Db
         /// <summary>
         /// 根据条件获取数据
         /// </summary>
-        /// <typeparam name="s"></typeparam>
+        /// <typeparam name="S"></typeparam>
         /// <param name="pageIndex">当前页数</param>
         /// <param name="pageSize">每页显示数量</param>
         /// <param name="totalCount">数据总数</param>
@@ -178,7 +178,7 @@ namespace TelleLin.Dss.Db
         /// <param name="orderByLambda">order by条件</param>
         /// <param name="isAsc">是否升序</param>
         /// <returns></returns>
-        public IQueryable<T> FindListByPage<s>(int pageIndex, int pageSize, out int totalCount, IList<Expression<Func<T, bool>>> whereLambda, Expression<Func<T, s>> orderByLambda, bool isAsc)
+        public IQueryable<T> FindListByPage<S>(int pageIndex, int pageSize, out int totalCount, IList<Expression<Func<T, bool>>> whereLambda, Expression<Func<T, S>> orderByLambda, bool isAsc)
         {
             // A null or empty filter list becomes a single always-true filter, so every row is
             // counted and paged. That filter is added to the caller's own list when one is passed.
@@ -253,22 +253,22 @@ namespace TelleLin.Dss.Db
         /// 通过存储过程获取数据
         /// </summary>
         /// <param name="strSql"></param>
-        /// <param name="paramenter"></param>
+        /// <param name="parameter"></param>
         /// <returns></returns>
-        public IQueryable<T> FindListBySqlQuery<S>(string strSql, S paramenter)
+        public IQueryable<T> FindListBySqlQuery<S>(string strSql, S parameter)
         {
             // Parameters are built from the public properties of S, so the statement's parameter
             // names must match those property names.
-            return db.Database.SqlQuery<T>(strSql, this.GetListSqlParameterByS(paramenter).ToArray()).AsQueryable();
+            return db.Database.SqlQuery<T>(strSql, this.GetListSqlParameterByS(parameter).ToArray()).AsQueryable();
         }
 
         /// <summary>
         /// 通过s获取数据
         /// </summary>
         /// <typeparam name="S"></typeparam>
-        /// <param name="paramenter"></param>
+        /// <param name="parameter"></param>
         /// <returns></returns>
-        public List<SqlParameter> GetListSqlParameterByS<S>(S paramenter)
+        public List<SqlParameter> GetListSqlParameterByS<S>(S parameter)
         {
             // Same naming rule as GetListSqlParameterByT, applied to the properties of S instead
             // of T.
@@ -278,7 +278,7 @@ namespace TelleLin.Dss.Db
             {
                 PropertyInfo propertyInfo = ps[i];
                 string name = propertyInfo.Name;
-                object value = propertyInfo.GetValue(paramenter);
+                object value = propertyInfo.GetValue(parameter);
                 if (value != null)
                 {
                     list.Add(new SqlParameter("@" + name, value));

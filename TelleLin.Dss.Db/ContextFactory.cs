@@ -15,13 +15,13 @@ namespace TelleLin.Dss.Db
             {
                 // First access in a flow creates a new DssEntity; nothing here disposes or
                 // replaces it.
-                DbContext DbContext = CallContext.GetData("DbContext") as DbContext;
-                if (DbContext == null)
+                DbContext context = CallContext.GetData("DbContext") as DbContext;
+                if (context == null)
                 {
-                    DbContext = new DssEntity();
-                    CallContext.SetData("DbContext", DbContext);
+                    context = new DssEntity();
+                    CallContext.SetData("DbContext", context);
                 }
-                return DbContext;
+                return context;
             }
         }
     }

@@ -122,11 +122,11 @@ namespace TelleLin.Dss.Data.Business
         {
             using (DssEntity entity = new DssEntity())
             {
-                var MarketingBillType = entity.MarketingBusinessType.Where(t => t.ParentID == 0 && t.RecordIsDelete == false).
+                var businessTypes = entity.MarketingBusinessType.Where(t => t.ParentID == 0 && t.RecordIsDelete == false).
                     Select(item => new SelectModel() { ID = item.BTID.ToString(), Text = item.BusinessName });
                 // ToList runs inside the using block so the query executes before the context is
                 // disposed.
-                return MarketingBillType.ToList();
+                return businessTypes.ToList();
             }
         }
     }

@@ -14,8 +14,8 @@ namespace TelleLin.Dss.Data.Calls
             param.DepartmentID = param.DepartmentID <= 0 ? null : param.DepartmentID;
             param.UserID = param.UserID <= 0 ? null : param.UserID;
           
-            var service = new BaseRepository<CallDayReportExtend>();
-            return service.FindListBySqlQuery<InputParameters>("EXEC[dbo].[PR_Q_CallsDetailsDayReport] @StartTime, @EndTime, @ReportLevel, @DepartmentID, @UserID,@CallType", param);
+            var repository = new BaseRepository<CallDayReportExtend>();
+            return repository.FindListBySqlQuery<InputParameters>("EXEC[dbo].[PR_Q_CallsDetailsDayReport] @StartTime, @EndTime, @ReportLevel, @DepartmentID, @UserID,@CallType", param);
         }
     }
 }

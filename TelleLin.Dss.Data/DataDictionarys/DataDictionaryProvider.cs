@@ -8,32 +8,32 @@ namespace TelleLin.Dss.Data.DataDictionarys
         /// One repository is shared by all calls on this provider; each list query starts its
         /// whereLambda list afresh.
         /// </summary>
-        private BaseRepository<DataDictionary> rel = new BaseRepository<DataDictionary>();
+        private BaseRepository<DataDictionary> repository = new BaseRepository<DataDictionary>();
         /// <summary>
         /// 查询数据字典列表
         /// </summary>
         /// <returns></returns>
         public IQueryable<DataDictionary> GetDataDictionaryList(DataDictionary dic)
         {
-            rel.whereLambda.Clear();
+            repository.whereLambda.Clear();
             if (!string.IsNullOrEmpty(dic.DDName))
             {
                 // The lambdas capture dic, so they read its values when the query runs, not when
                 // they are added.
-                rel.whereLambda.Add(d => d.DDName.Contains(dic.DDName));
+                repository.whereLambda.Add(d => d.DDName.Contains(dic.DDName));
             }
             if (!string.IsNullOrEmpty(dic.DDType))
             {
-                rel.whereLambda.Add(d => d.DDType == dic.DDType);
+                repository.whereLambda.Add(d => d.DDType == dic.DDType);
             }
             if (!string.IsNullOrEmpty(dic.DDCode))
             {
-                rel.whereLambda.Add(d => d.DDCode == dic.DDCode);
+                repository.whereLambda.Add(d => d.DDCode == dic.DDCode);
             }
             // Soft-deleted entries are always excluded from the list.
-            rel.whereLambda.Add(d => d.RecordIsDelete == false);
+            repository.whereLambda.Add(d => d.RecordIsDelete == false);
             // At most 100000 rows, ordered by Id.
-            return rel.FindList<int>(100000, rel.whereLambda, d => d.Id, false);
+            return repository.FindList<int>(100000, repository.whereLambda, d => d.Id, false);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace TelleLin.Dss.Data.DataDictionarys
             {
                
                 // Any exception during the insert is swallowed and reported as false.
-                if (rel.Add(dic)!=null)
+                if (repository.Add(dic)!=null)
                 {
                     return true;
                 }
@@ -70,7 +70,7 @@ namespace TelleLin.Dss.Data.DataDictionarys
         /// <returns></returns>
         public bool EditDataDictionary(DataDictionary dic)
         {
-            return rel.Update(dic);
+            return repository.Update(dic);
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace TelleLin.Dss.Data.DataDictionarys
         /// <returns></returns>
         public DataDictionary GetDataDictionary(int id)
         {
-            return rel.GetEntity(id);
+            return repository.GetEntity(id);
         }
 
 
@@ -90,11 +90,11 @@ namespace TelleLin.Dss.Data.DataDictionarys
         public bool DelDataDictionary(int id)
         {
             // If no entry has this id, dd is null and the next line throws.
-            var dd = rel.Find(a => a.Id == id);
+            var dd = repository.Find(a => a.Id == id);
             // Deletion is soft: the row stays and is only flagged, so lookups must filter
             // RecordIsDelete.
             dd.RecordIsDelete = true;
-            return rel.Update(dd);
+            return repository.Update(dd);
         }
 
         /// <summary>
@@ -106,12 +106,12 @@ namespace TelleLin.Dss.Data.DataDictionarys
             //当类型code为空，只判断类型和类型名称是否重复
             if (string.IsNullOrEmpty(dic.DDCode))
             {
-                return rel.Exist(d => d.DDType == dic.DDType && d.DDName==dic.DDName && d.RecordIsDelete == false);
+                return repository.Exist(d => d.DDType == dic.DDType && d.DDName==dic.DDName && d.RecordIsDelete == false);
             }
             
 
             //当类型code不为空，只判断类型和类型名称和类型code是否重复
-            return rel.Exist(d => d.DDType == dic.DDType && d.DDName == dic.DDName && d.DDCode==dic.DDCode && d.RecordIsDelete == false);
+            return repository.Exist(d => d.DDType == dic.DDType && d.DDName == dic.DDName && d.DDCode==dic.DDCode && d.RecordIsDelete == false);
            
         }
     }
