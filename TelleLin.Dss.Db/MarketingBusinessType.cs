@@ -8,17 +8,17 @@ namespace TelleLin.Dss.Db
     /// <summary>
     /// Key is BTID; ParentID links business types into a tree within the same table.
     /// </summary>
-    [System.ComponentModel.DataAnnotations.Schema.Table("MarketingBusinessType")]
+    [Table("MarketingBusinessType")]
     public class MarketingBusinessType
     {
-        [System.ComponentModel.DataAnnotations.Key]
+        [Key]
         public int BTID { get; set; }
         public int ParentID { get; set; }
         public string BusinessName { get; set; }
         public string BusinessCode { get; set; }
         public bool RecordIsDelete { get; set; }
-        public System.DateTime RecordCreateTime { get; set; }
-        public System.DateTime RecordUpdateTime { get; set; }
+        public DateTime RecordCreateTime { get; set; }
+        public DateTime RecordUpdateTime { get; set; }
         public string ContractCode { get; set; }
         public Nullable<int> OrderIndex { get; set; }
         public string FinanceCode { get; set; }

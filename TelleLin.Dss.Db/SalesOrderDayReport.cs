@@ -9,7 +9,7 @@ namespace TelleLin.Dss.Db
     /// <summary>
     /// 销售订单天报表
     /// </summary>
-    [System.ComponentModel.DataAnnotations.Schema.Table("SalesOrderDayReport")]
+    [Table("SalesOrderDayReport")]
     public class SalesOrderDayReport
     {
         /// <summary>

@@ -9,21 +9,21 @@ namespace TelleLin.Dss.Db
     /// </summary>
     public class Users
     {
-        [System.ComponentModel.DataAnnotations.Key]
+        [Key]
         public int UserID { get; set; }
-        [System.ComponentModel.DataAnnotations.StringLength(50)]
+        [StringLength(50)]
         public string UserName { get; set; }
 
         public Nullable<int> DepartmentID { get; set; }
-        [System.ComponentModel.DataAnnotations.StringLength(20)]
+        [StringLength(20)]
         public string FinanceCode { get; set; }
         public bool RecordIsDelete { get; set; }
         /// <summary>
         /// datetime2 columns, so default DateTime values can be saved without range errors.
         /// </summary>
-        [System.ComponentModel.DataAnnotations.Schema.Column(TypeName = "datetime2")]
-        public System.DateTime RecordCreateTime { get; set; }
-        [System.ComponentModel.DataAnnotations.Schema.Column(TypeName = "datetime2")]
-        public System.DateTime RecordUpdateTime { get; set; }
+        [Column(TypeName = "datetime2")]
+        public DateTime RecordCreateTime { get; set; }
+        [Column(TypeName = "datetime2")]
+        public DateTime RecordUpdateTime { get; set; }
     }
 }
